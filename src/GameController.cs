@@ -119,6 +119,8 @@ public class GameController : MonoBehaviour {
 		// Scaled once here; Start must not run twice or the distance grows again.
 		maxSurvivalDistance *= lossyScale.x;
 
+		// Pooled tiles of an earlier Game scene were destroyed with it.
+		Street.Clear ();
 		InitStreet ();
 		CreateLovers ();
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using EnhancedUI.EnhancedScroller;
 using UnityEngine.SceneManagement;
 
 public class HomeController : MonoBehaviour {

@@ -24,6 +24,7 @@ public class Lovers : MonoBehaviour {
 		}
 		item.localPosition = localPosition;
 		item.index = index;
+		item.InitMoveX ();
 		return item;
 	}
 
@@ -95,7 +96,8 @@ public class Lovers : MonoBehaviour {
 		move = GetComponent<Move> ();
 	}
 
-	private void Start () {
+	// Run on every Create, so a pooled couple gets the speed and direction of its new index and x.
+	private void InitMoveX () {
 		// Sideways speed grows with spawn index past loversMoveXIndex, then is clamped to the min
 		// and max speeds.
 		moveXSpeed = GameController.GetInstance ().loversMoveXMinSpeed + (index - GameController.GetInstance ().loversMoveXIndex) * GameController.GetInstance ().loversMoveXAcceleration;
