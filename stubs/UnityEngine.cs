@@ -246,7 +246,7 @@ namespace UnityEngine {
 		// Calls a method by name as the engine sends its messages, private ones of base classes too.
 		internal static void Call (object target, string name, params object[] args) {
 			for (Type t = target.GetType (); t != null; t = t.BaseType) {
-				MethodInfo method = t.GetMethod (name, Engine.members);
+				MethodInfo method = t.GetMethod (name, members);
 				if (method != null) {
 					method.Invoke (target, method.GetParameters ().Length == 0 ? null : args);
 					return;
