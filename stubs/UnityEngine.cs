@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine and its Events, UI, EventSystems and SceneManagement
-// parts): not the engine, only what the game's scripts, the example and the tests call, so that the
-// scripts run here. Nothing is drawn or heard; Engine.Step runs one frame.
+// Stand-in for the Unity engine: not the engine, only what the game's scripts, the example and the
+// tests call. Nothing is drawn or heard; Engine.Step runs one frame. "Stand-in only" marks what
+// Unity itself doesn't have.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +17,7 @@ namespace UnityEngine {
 		public static bool operator == (Object a, Object b) => ReferenceEquals (a, b) || (a is null || a.destroyed) && (b is null || b.destroyed);
 		public static bool operator != (Object a, Object b) => !(a == b);
 
-		// Copies the tree with its components; references into it point at the copies.
+		// References into the copied tree point at the copies.
 		public static T Instantiate<T> (T original, Transform parent = null) where T : Object {
 			Dictionary<Object, Object> map = new Dictionary<Object, Object> ();
 			GameObject copy = Copy (original as GameObject ?? ((Component)(Object)original).gameObject, map);
@@ -82,7 +82,7 @@ namespace UnityEngine {
 		internal GameObject () {
 		}
 
-		// Made while a scene loads, it is in that scene; made otherwise, it is an asset (a prefab).
+		// Made while a scene loads, it is in that scene; otherwise it is a prefab.
 		public GameObject (string name, params Type[] types) {
 			this.name = name;
 			components.Add (types.Contains (typeof (RectTransform)) ? new RectTransform () : new Transform ());
@@ -127,7 +127,6 @@ namespace UnityEngine {
 			}
 		}
 
-		// Awake (once) and OnEnable, or OnDisable, down the active tree.
 		internal void Activate (bool on) {
 			foreach (MonoBehaviour m in GetComponents<MonoBehaviour> ()) {
 				m.Wake (on);
@@ -173,11 +172,10 @@ namespace UnityEngine {
 			Engine.Call (this, on ? "OnEnable" : "OnDisable");
 		}
 
-		// Calls the method after delay seconds of scaled time.
 		public void Invoke (string method, float delay) => Engine.invokes.Add ((this, method, delay));
 	}
 
-	// No rotation or scale here: position is the parent's position plus localPosition.
+	// No rotation or scale here.
 	public class Transform : Component {
 		public Vector3 localPosition, localEulerAngles;
 		internal List<Transform> children = new List<Transform> ();
@@ -188,7 +186,6 @@ namespace UnityEngine {
 			set => localPosition = parent is null ? value : value - parent.position;
 		}
 
-		// A null parent takes it out of its tree.
 		public void SetParent (Transform newParent, bool worldPositionStays) {
 			Vector3 world = position;
 			Engine.roots.Remove (gameObject);
@@ -213,14 +210,14 @@ namespace UnityEngine {
 		public float width, height;
 	}
 
-	// Stand-in only: the scene's root objects and the frame that the engine would run.
+	// Stand-in only: the scene's roots and the frame loop.
 	public static class Engine {
 		internal static List<GameObject> roots = new List<GameObject> ();
 		internal static List<(MonoBehaviour target, string method, float delay)> invokes = new List<(MonoBehaviour, string, float)> ();
 		internal static bool loading;
 		internal const BindingFlags members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		// One frame of 1/60 s: Start where due, then Update, then the due Invokes.
+		// One frame of 1/60 s.
 		public static void Step () {
 			Time.deltaTime = Time.timeScale / 60;
 			MonoBehaviour[] live = Object.FindObjectsOfType<MonoBehaviour> ();
@@ -243,7 +240,6 @@ namespace UnityEngine {
 			}
 		}
 
-		// Calls a method by name as the engine sends its messages, private ones of base classes too.
 		internal static void Call (object target, string name, params object[] args) {
 			for (Type t = target.GetType (); t != null; t = t.BaseType) {
 				MethodInfo method = t.GetMethod (name, members);
@@ -265,7 +261,7 @@ namespace UnityEngine {
 	}
 
 	public static class Application {
-		// Stand-in only: set by Quit, for the program that runs the frames to end.
+		// Stand-in only.
 		public static bool quitRequested;
 		public static void Quit () => quitRequested = true;
 	}
@@ -283,7 +279,7 @@ namespace UnityEngine {
 	}
 
 	public static class Input {
-		// Stand-in only: this frame's touch and key, fed by the example.
+		// Stand-in only: this frame's touch and key.
 		public static Touch? touch;
 		public static KeyCode keyDown;
 
@@ -302,9 +298,7 @@ namespace UnityEngine {
 	public static class Mathf {
 		public static float Abs (float f) => Math.Abs (f);
 		public static float Max (float a, float b) => Math.Max (a, b);
-		public static float Min (float a, float b) => Math.Min (a, b);
 		public static float Clamp (float f, float min, float max) => Math.Clamp (f, min, max);
-		public static float PingPong (float t, float length) => length - Math.Abs (t % (2 * length) - length);
 	}
 
 	public struct Vector2 {
@@ -333,7 +327,6 @@ namespace UnityEngine {
 		public static Camera main => Object.FindObjectOfType<Camera> ();
 	}
 
-	// Keeps the values set, to be read back; animates nothing.
 	public class Animator : Behaviour {
 		private Dictionary<string, int> values;
 
@@ -353,7 +346,7 @@ namespace UnityEngine {
 	public class AudioClip : Object {
 	}
 
-	// No sound device here: it keeps its state, and the clip last played once.
+	// No sound device: it only keeps its state.
 	public class AudioSource : MonoBehaviour {
 		public bool playOnAwake = true;
 		public bool isPlaying { get; private set; }
@@ -369,7 +362,7 @@ namespace UnityEngine {
 	public static class Resources {
 		private static Dictionary<string, Object> assets = new Dictionary<string, Object> ();
 
-		// Stand-in only: keeps an asset under its path.
+		// Stand-in only.
 		public static void Add (string path, Object asset) => assets [path] = asset;
 		public static T Load<T> (string path) where T : Object => (T)assets [path];
 	}
@@ -411,7 +404,6 @@ namespace UnityEngine.UI {
 		public string text;
 	}
 
-	// Sets the height from the width as soon as the ratio is set.
 	public class AspectRatioFitter : Behaviour {
 		public enum AspectMode { WidthControlsHeight }
 
@@ -430,7 +422,7 @@ namespace UnityEngine.EventSystems {
 
 		private void OnEnable () => current = this;
 
-		// No UI is drawn here, so no pointer is ever over it.
+		// No UI is drawn here.
 		public bool IsPointerOverGameObject (int pointerId) => false;
 	}
 }
@@ -445,11 +437,10 @@ namespace UnityEngine.SceneManagement {
 		private static Dictionary<string, Action> builders = new Dictionary<string, Action> ();
 		private static Scene active;
 
-		// Stand-in only: the code that builds a scene, in place of its file.
+		// Stand-in only: the code that builds a scene.
 		public static void Register (string name, Action build) => builders [name] = build;
 		public static Scene GetActiveScene () => active;
 
-		// Ends the scene's objects but those kept, builds the named one, then wakes what it made.
 		public static void LoadScene (string name) {
 			Engine.roots.Where (go => !go.kept).ToList ().ForEach (Object.Destroy);
 			List<GameObject> kept = Engine.roots.ToList ();

@@ -1,6 +1,6 @@
-// Stand-in for iTween, the outside tweening package: MoveBy, Stop and Hash only. A tween is a
-// component that moves its object's local position frame by frame in scaled time (no rotation or
-// scale here, so world and self space move alike), and ends when its object goes inactive.
+// Stand-in for iTween, the outside tweening package: a tween is a component that moves its object
+// frame by frame in scaled time, and ends when its object goes inactive.
+using System;
 using System.Collections;
 using UnityEngine;
 
@@ -8,7 +8,7 @@ public class iTween : MonoBehaviour {
 
 	public enum EaseType { linear }
 
-	public enum LoopType { none, pingPong }
+	public enum LoopType { pingPong }
 
 	private Vector3 start;
 	private Vector3 amount;
@@ -48,9 +48,8 @@ public class iTween : MonoBehaviour {
 
 	private void Update () {
 		elapsed += Time.deltaTime;
-		float t = pingPong ? Mathf.PingPong (elapsed / time, 1) : Mathf.Min (elapsed / time, 1);
+		float t = pingPong ? 1 - Math.Abs (elapsed / time % 2 - 1) : Math.Min (elapsed / time, 1);
 		transform.localPosition = start + amount * t;
-		// A move that doesn't loop ends here and sends its oncomplete message to its object.
 		if (!pingPong && elapsed >= time) {
 			Destroy (this);
 			if (oncomplete != null) {
