@@ -93,8 +93,9 @@ public static class Program {
 			game.player.reviveImage = Make<Transform> ("ReviveImage", game.player.transform).gameObject;
 			game.pauseBtn = Make<Transform> ("PauseButton", game.transform).gameObject;
 			game.topMenu = Make<Transform> ("TopMenu", game.transform).gameObject;
-			game.reviveLines = Make<Shake> ("ReviveLines", game.transform).gameObject;
-			game.reviveLines.GetComponent<Shake> ().shakePosition = new Vector3 (12, 0);
+			Shake lines = Make<Shake> ("ReviveLines", game.transform);
+			lines.shakePosition = new Vector3 (12, 0);
+			game.reviveLines = lines.gameObject;
 			game.player.reviveImage.SetActive (false);
 			game.reviveLines.SetActive (false);
 			game.shake = Make<TweenMove> ("Shake", game.transform);
