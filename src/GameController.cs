@@ -110,14 +110,11 @@ public class GameController : MonoBehaviour {
 	private void Start() {
 		RectTransform rectTransform = (RectTransform)transform;
 		screenSize = new Vector2 (rectTransform.rect.width, rectTransform.rect.height);
-		// Ratio of screen pixels to canvas units, used to turn touch deltas and the survival
-		// distance into matching units.
+		// Ratio of screen pixels to canvas units, used to turn touch deltas into canvas units.
 		lossyScale = new Vector2 (Screen.width / screenSize.x, Screen.height / screenSize.y);
 
 		createStreetY = -this.screenSize.y / 2;
 		createLoversY = firstLoversPositionY;
-		// Scaled once here; Start must not run twice or the distance grows again.
-		maxSurvivalDistance *= lossyScale.x;
 
 		// Pooled tiles of an earlier Game scene were destroyed with it.
 		Street.Clear ();
