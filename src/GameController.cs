@@ -113,7 +113,7 @@ public class GameController : MonoBehaviour {
 		// Ratio of screen pixels to canvas units, used to turn touch deltas into canvas units.
 		lossyScale = new Vector2 (Screen.width / screenSize.x, Screen.height / screenSize.y);
 
-		createStreetY = -this.screenSize.y / 2;
+		createStreetY = -screenSize.y / 2;
 		createLoversY = firstLoversPositionY;
 
 		// Pooled tiles of an earlier Game scene were destroyed with it.

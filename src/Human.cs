@@ -19,7 +19,7 @@ public class Human : MonoBehaviour {
 
 	public Vector2 center {
 		// Local position is used so comparisons share the parent's canvas space.
-		get { return (Vector2)transform.localPosition;  }
+		get { return transform.localPosition;  }
 	}
 
 	protected virtual void Awake() {

@@ -75,7 +75,7 @@ public class Lovers : MonoBehaviour {
 	}
 
 	public Vector2 center {
-		get { return (Vector2)transform.localPosition;  }
+		get { return transform.localPosition;  }
 	}
 
 	public float top {
