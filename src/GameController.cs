@@ -233,7 +233,7 @@ public class GameController : MonoBehaviour {
 
 		pauseBtn.SetActive (false);
 
-		pauseGamestate = gameStatus;
+		pauseGameStatus = gameStatus;
 		gameStatus = GameStatus.PAUSE;
 
 		if (showPanel) {
@@ -243,7 +243,7 @@ public class GameController : MonoBehaviour {
 
 	public void Continue() {
 		Time.timeScale = pauseTimeScale;
-		gameStatus = pauseGamestate;
+		gameStatus = pauseGameStatus;
 		player.audioSource.Play ();
 		GameManager.instance.ContinueMusic ();
 
@@ -257,7 +257,7 @@ public class GameController : MonoBehaviour {
 	private Lovers gameOverLovers;
 	private int reviveScore;
 	private float pauseTimeScale;
-	private GameStatus pauseGamestate;
+	private GameStatus pauseGameStatus;
 
 	public void Revive() {
 		// The blocking couple flies off and counts as a pass before the streak baseline is taken.

@@ -11,7 +11,7 @@ public class ReviveTime : MonoBehaviour {
 	public float time;
 	public UnityEvent finishEvent;
 
-	private float eTime;
+	private float elapsedTime;
 	private int count;
 
 	private void Start() {
@@ -19,11 +19,11 @@ public class ReviveTime : MonoBehaviour {
 	}
 
 	private void Update () {
-		eTime += Time.deltaTime;
+		elapsedTime += Time.deltaTime;
 
-		if (eTime > 1) {
+		if (elapsedTime > 1) {
 			// Subtracting keeps the leftover fraction, so seconds don't drift.
-			eTime -= 1;
+			elapsedTime -= 1;
 			count++;
 
 			text.text = (time - count).ToString ();
